@@ -371,6 +371,7 @@ public class LDCreatureAI_Base : MonoBehaviour
 	virtual public void OnSpellBroken()
 	{
 		// A broken cast resets the casting state and countdown the same way a completed one does.
+		activeSpell.OnSpellBroken();
 		OnCastComplete();
 	}
 	
