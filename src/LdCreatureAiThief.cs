@@ -17,8 +17,11 @@ public class LdCreatureAiThief : LDCreatureAI_Base
 	// Update is called once per frame
 	public override void Update () 
 	{
-		// This has no game-state or dying check, unlike the other creatures, so the steal and
-		// escape logic runs before base.Update.
+		if (GameManager.GetGameState() != EGameState.gameplay || bDying)
+		{
+			return;
+		}
+
 		if (currentTarget != null)
 		{
 			// work out if the loot I'm aiming for has already been picked up.
@@ -84,12 +87,12 @@ public class LdCreatureAiThief : LDCreatureAI_Base
 
 	protected override void HandleTreasure(LDTreasureComponent treasure)
 	{
-		// Only loot that was still uncollected gets recorded, so it is only that loot that drops
-		// again on death.
-		if (treasure.bCollected == false)
+		if (treasure.bCollected)
 		{
-			treasureIStole.Add(treasure.gameObject);
+			return;
 		}
+
+		treasureIStole.Add(treasure.gameObject);
 
 		if (treasure.treasureType == ETreasureType.artifact)
 		{
@@ -97,8 +100,7 @@ public class LdCreatureAiThief : LDCreatureAI_Base
 			PowerUp(7);
 		}
 
-		// This collects even loot that was already collected, and the slowdown applies on every
-		// pickup, compounding to 0.9 per item.
+		// The slowdown applies on every pickup, compounding to 0.9 per item.
 		treasure.CollectMe(true);
 		// slow guy down a bit. 
 		moveSpeed *= 0.9f;
