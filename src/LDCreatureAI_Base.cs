@@ -106,7 +106,7 @@ public class LDCreatureAI_Base : MonoBehaviour
 		InitStats();
 		
 		myCombatComponent = GetComponent<TM_CombatComponent>();
-		myCombatComponent.AddOnHitFunction( new System.Func<TM_Projectile,bool>(OnHitByProjectile) );
+		myCombatComponent.AddOnHitFunction( OnHitByProjectile );
 
 		if(MeleeWeapon != null)
 			MeleeWeapon.OwningCombatComponent = myCombatComponent;
@@ -341,7 +341,7 @@ public class LDCreatureAI_Base : MonoBehaviour
 
 		castingState = ECastingState.casting_in_process;
 
-		myCastingParticle = (GameObject)Instantiate(Prefab_CastingParticle);
+		myCastingParticle = Instantiate(Prefab_CastingParticle);
 		myCastingParticle.transform.position = transform.position;
 		myCastingParticle.transform.localScale = transform.localScale;
 		myCastingParticle.transform.parent = transform;
@@ -467,7 +467,7 @@ public class LDCreatureAI_Base : MonoBehaviour
 		else
 			GameManager.GainSouls( SoulValue * (CurrentLevel * CurrentLevel) );
 
-		GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>( okToPlayThisSound ));
+		GameObject go = Instantiate(Resources.Load<GameObject>( okToPlayThisSound ));
 		go.transform.position = transform.position;
 		go.transform.localScale = transform.localScale;
 		Destroy(go, 1.0f);
@@ -552,7 +552,7 @@ public class LDCreatureAI_Base : MonoBehaviour
 		}
 
 		// One particle and one 2 s stand-still per call, whatever iNumTimes is.
-		GameObject go = Instantiate(Resources.Load<GameObject>("Prefabs/particle_enemy_level_up")) as GameObject;
+		GameObject go = Instantiate(Resources.Load<GameObject>("Prefabs/particle_enemy_level_up"));
 		go.transform.position = transform.position;
 		go.transform.localScale = transform.localScale;
 		go.transform.parent = transform;
@@ -593,7 +593,7 @@ public class LDCreatureAI_Base : MonoBehaviour
 		// 20%: a 3 s freeze adds 0.6 s.
 		if(fFrozenTimer <= 0.0f)
 		{
-			particle_frozen = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/prefab_particle_frozen"));
+			particle_frozen = Instantiate(Resources.Load<GameObject>("Prefabs/prefab_particle_frozen"));
 
             Vector3 vPos = transform.position;
             vPos.z--;

@@ -59,7 +59,7 @@ public class LDPlayer : MonoBehaviour
 		// Both weapons must be assigned in the scene, since they are used without null checks.
 		mainWeapon.OwningCombatComponent = myCombatComponent;
 		clawWeapon.OwningCombatComponent = myCombatComponent;
-		myCombatComponent.AddOnHitFunction( new System.Func<TM_Projectile,bool>(OnHitByProjectile) );
+		myCombatComponent.AddOnHitFunction( OnHitByProjectile );
 
 		// Must follow the combat component lookup, because the new main weapon is bound to it.
 		PrepareForNewGame();
@@ -77,7 +77,7 @@ public class LDPlayer : MonoBehaviour
 		if(mainWeapon != null)
 			Destroy( mainWeapon.gameObject );
 
-		GameObject go = (GameObject)Instantiate( Resources.Load<GameObject>("Prefabs/prefab_weapon_player_main") );
+		GameObject go = Instantiate( Resources.Load<GameObject>("Prefabs/prefab_weapon_player_main") );
 		go.transform.position = transform.position;
 		go.transform.parent = transform;
 		mainWeapon = go.GetComponent<TM_Weapon>();

@@ -185,7 +185,7 @@ public class LDWaveManager : MonoBehaviour
 		if (numExtraDoors > 0)
 		{
 			// every door after the second will yield 30% more enemies. 
-			float fExtraMultiplier = 1.0f * numExtraDoors * 0.3f;
+			float fExtraMultiplier = numExtraDoors * 0.3f;
 			fighters += (int) (fighters * fExtraMultiplier);
 			rangers += (int) (rangers * fExtraMultiplier);
 			wizards += (int) (wizards * fExtraMultiplier);
@@ -208,23 +208,23 @@ public class LDWaveManager : MonoBehaviour
 		queueEnemiesToSpawnThisWave = new Queue<GameObject>();
 		for (int i = 0; i < fighters; i++)
 		{
-			queueEnemiesToSpawnThisWave.Enqueue(Resources.Load("Prefabs/prefab_enemy_fighter") as GameObject);
+			queueEnemiesToSpawnThisWave.Enqueue(Resources.Load<GameObject>("Prefabs/prefab_enemy_fighter"));
 		}
 		for (int i = 0; i < rangers; i++)
 		{
-			queueEnemiesToSpawnThisWave.Enqueue(Resources.Load("Prefabs/prefab_enemy_ranger") as GameObject);
+			queueEnemiesToSpawnThisWave.Enqueue(Resources.Load<GameObject>("Prefabs/prefab_enemy_ranger"));
 		}
 		for (int i = 0; i < wizards; i++)
 		{
-			queueEnemiesToSpawnThisWave.Enqueue(Resources.Load("Prefabs/prefab_enemy_wizard") as GameObject);
+			queueEnemiesToSpawnThisWave.Enqueue(Resources.Load<GameObject>("Prefabs/prefab_enemy_wizard"));
 		}
 		for (int i = 0; i < thieves; i++)
 		{
-			queueEnemiesToSpawnThisWave.Enqueue(Resources.Load("Prefabs/prefab_enemy_thief") as GameObject);
+			queueEnemiesToSpawnThisWave.Enqueue(Resources.Load<GameObject>("Prefabs/prefab_enemy_thief"));
 		}
 		for (int i = 0; i < knights; i++)
 		{
-			queueEnemiesToSpawnThisWave.Enqueue(Resources.Load("Prefabs/prefab_enemy_knight") as GameObject);
+			queueEnemiesToSpawnThisWave.Enqueue(Resources.Load<GameObject>("Prefabs/prefab_enemy_knight"));
 		}
 
 		bWaveReady = true;
