@@ -348,12 +348,11 @@ public class LDCreatureAI_Base : MonoBehaviour
 
 		// Always casts the first prefab, so Prefab_SpellsToCast must be non-empty and
 		// Prefab_CastingParticle must be set.
-		LDChanneledSpell thisSpell = Instantiate( Prefab_SpellsToCast[0] ).GetComponent<LDChanneledSpell>();
-		activeSpell = thisSpell;
-		thisSpell.StartCast(gameObject, CastSpeedMultiplier);
+		activeSpell = Instantiate( Prefab_SpellsToCast[0] ).GetComponent<LDChanneledSpell>();
+		activeSpell.StartCast(gameObject, CastSpeedMultiplier);
 
 		fDamageTakenDuringCast = 0.0f;
-		fDamageRequiredToBreakSpell = thisSpell.DamageRequiredToBreakCast;
+		fDamageRequiredToBreakSpell = activeSpell.DamageRequiredToBreakCast;
 	}
 
 	virtual public void OnCastComplete()

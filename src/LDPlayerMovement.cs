@@ -28,7 +28,6 @@ public class LDPlayerMovement : MonoBehaviour
 		Vector2 curPos	= transform.position;
 		curPos			+= moveVector * Time.deltaTime * playerSpeed;
 		// Flattens z to 0 and clamps the position to the playfield.
-		Vector3 keptPos = TM_Utilities.KeepTransformInPlayfield( new Vector3(curPos.x,curPos.y,0) );
-		transform.position = keptPos;
+		transform.position = TM_Utilities.KeepTransformInPlayfield( new Vector3(curPos.x,curPos.y,0) );
 	}
 }
