@@ -394,18 +394,18 @@ public class LDCreatureAI_Base : MonoBehaviour
 
 			float dist = (transform.position - nextTreasure.transform.position).sqrMagnitude;
 
-			bool bCurrentValid = false;
+			bool bBestIsGeneric = false;
 			if(best != null)
-				bCurrentValid = best.treasureType != desiredType;
+				bBestIsGeneric = best.treasureType != desiredType;
 			
-			if(bCurrentValid && nextTreasure.treasureType == desiredType)
+			if(bBestIsGeneric && nextTreasure.treasureType == desiredType)
 			{
 				// we're replacing something generic with the desired type
 				best			= nextTreasure; // new target
 				closestDist		= dist;
 			}
 			else if(best == null ||
-					(bCurrentValid && dist < closestDist))
+					(bBestIsGeneric && dist < closestDist))
 			{
 				// otherwise if we don't have anything or what we have is generic and this is closer it's new best
 				best			= nextTreasure; // new target
@@ -459,14 +459,14 @@ public class LDCreatureAI_Base : MonoBehaviour
 		if(activeSpell != null)
 			activeSpell.OnSpellBroken();
 		
-		string okToPlayThisSound = "Prefabs/prefab_particle_enemy_death";
+		string deathParticlePath = "Prefabs/prefab_particle_enemy_death";
 
 		if(this.MyAllegiance == EAllegiance.friendly)
-			okToPlayThisSound = "Prefabs/prefab_particle_ally_death";
+			deathParticlePath = "Prefabs/prefab_particle_ally_death";
 		else
 			GameManager.GainSouls( SoulValue * (CurrentLevel * CurrentLevel) );
 
-		GameObject go = Instantiate(Resources.Load<GameObject>( okToPlayThisSound ));
+		GameObject go = Instantiate(Resources.Load<GameObject>( deathParticlePath ));
 		go.transform.position = transform.position;
 		go.transform.localScale = transform.localScale;
 		Destroy(go, 1.0f);
