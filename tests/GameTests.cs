@@ -7,7 +7,7 @@ using Xunit;
 // The engine's scene and GameManager are static: one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job, through the start's scene and its frames, as the program joins them.
+// Each test plays a feature through the start's scene and its frames, as the program joins them.
 public class GameTests
 {
 	static LDPlayer Player => GameManager.playerObject.GetComponent<LDPlayer>();
